@@ -18,28 +18,30 @@ namespace DSuitePreCleaner
         {
             InitializeComponent();
 
-            // The parent of the System folder is the Windows folder; the old GAC is under assembly
-            // and the .NET 4 GAC is under Microsoft.NET\assembly.
-            var gacUrl = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.System)).Parent.FullName;
+            // The Windows folder, or SystemRoot where the host leaves it empty (Mono); the old GAC is
+            // under assembly and the .NET 4 GAC is under Microsoft.NET\assembly.
+            var gacUrl = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
+            if (string.IsNullOrEmpty(gacUrl))
+                gacUrl = Environment.GetEnvironmentVariable("SystemRoot");
             var gacUrl2 = gacUrl + "\\assembly";
             if (Directory.Exists(gacUrl2))
                 gacPath2 = new DirectoryInfo(gacUrl2);
 
             // Each tool path stays null when the file is absent; a later launch with a null
             // FileName then throws, and the caller's catch logs it.
-            var regAsmUrl2 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "Microsoft.NET\\Framework\\v2.0.50727", "regasm.exe");
+            var regAsmUrl2 = Path.Combine(gacUrl, "Microsoft.NET\\Framework\\v2.0.50727", "regasm.exe");
             if (File.Exists(regAsmUrl2))
                 regAsmPath2 = regAsmUrl2;
 
-            var gacUrl4 = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.System)).Parent.FullName + "\\Microsoft.NET\\assembly";
+            var gacUrl4 = gacUrl + "\\Microsoft.NET\\assembly";
             if (Directory.Exists(gacUrl4))
                 gacPath4 = new DirectoryInfo(gacUrl4);
 
-            var regAsmUrl4 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "Microsoft.NET\\Framework\\v4.0.30319", "regasm.exe");
+            var regAsmUrl4 = Path.Combine(gacUrl, "Microsoft.NET\\Framework\\v4.0.30319", "regasm.exe");
             if (File.Exists(regAsmUrl4))
                 regAsmPath4 = regAsmUrl4;
 
-            var regSvr32Url = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "regsvr32.exe");
+            var regSvr32Url = Path.Combine(gacUrl, "System32", "regsvr32.exe");
             if (File.Exists(regSvr32Url))
                 regSvr32Path = regSvr32Url;
 
@@ -219,7 +221,7 @@ namespace DSuitePreCleaner
             #region 4) Find and remove classes in RegKeys
             log("Vyhladanie classes v HKCR a nasledne odregistrovanie podla Codebase...");
             var classes = Registry.ClassesRoot.GetSubKeyNames().ToList()
-                .Where(x => x.StartsWith("Lorbenia.Zep.")).ToList();
+                .Where(x => x.StartsWith("Lorbenia.Zep.", StringComparison.OrdinalIgnoreCase)).ToList();
             for (int i = 0; i < classes.Count; i++)
             {
                 try
@@ -255,7 +257,7 @@ namespace DSuitePreCleaner
                 if (hklmClassesKey != null)
                 {
                     classes = hklmClassesKey.GetSubKeyNames().ToList()
-                        .Where(x => x.StartsWith("Lorbenia.Zep.")).ToList();
+                        .Where(x => x.StartsWith("Lorbenia.Zep.", StringComparison.OrdinalIgnoreCase)).ToList();
                     for (int i = 0; i < classes.Count; i++)
                     {
                         try
