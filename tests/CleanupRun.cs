@@ -19,7 +19,8 @@ namespace DSuitePreCleaner.Tests
         public const string SharedClsId = "{55555555-5555-5555-5555-555555555555}";
         public const string MissingServerClsId = "{66666666-6666-6666-6666-666666666666}";
 
-        public readonly string Root, WinDir, Log, SavedLogPath;
+        public readonly string WinDir, Log, SavedLogPath;
+        readonly string Root;
         public readonly frmMain Form;
 
         public CleanupRun()
