@@ -30,7 +30,8 @@ namespace DSuitePreCleaner.Tests
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
             WinDir = Path.Combine(Root, "windows");
             Environment.SetEnvironmentVariable("SystemRoot", WinDir);
-            // A CodeBase file:///tmp/... comes out as the relative tmp\..., as it names a drive on Windows.
+            // The program reads a CodeBase file:///tmp/x as tmp\x (on Windows a drive follows file:///),
+            // so it is found from the root.
             Environment.CurrentDirectory = Path.GetPathRoot(Root);
 
             var tools = AppDomain.CurrentDomain.BaseDirectory;
