@@ -54,17 +54,17 @@ namespace DSuitePreCleaner.Tests
             // A listed ProgID with CurVer and a .NET server, and a Win32 one under HKLM.
             SeedProgId(hkcr, "DSig.XadesSig", NetClsId).CreateSubKey("CurVer").SetValue("", "DSig.XadesSig.1");
             SeedProgId(hkcr, "DSig.XadesSig.1", NetClsId);
-            SeedNetServer(hkcr, NetClsId, new Uri(codeBase).AbsoluteUri);
+            SeedNetServer(hkcr, NetClsId, codeBase);
             SeedProgId(hklmClasses, "DSig.PngPluginAtl", Win32ClsId);
             hklmClasses.CreateSubKey("CLSID\\" + Win32ClsId + "\\InprocServer32").SetValue("", win32Server);
             // Classes in both trees.
             SeedProgId(hkcr, "Lorbenia.Zep.Signer", ClassClsId);
-            SeedNetServer(hkcr, ClassClsId, new Uri(codeBase).AbsoluteUri);
+            SeedNetServer(hkcr, ClassClsId, codeBase);
             SeedProgId(hklmClasses, "Lorbenia.Zep.Verifier", ClassClsId);
             hklmClasses.CreateSubKey("CLSID\\" + ClassClsId);
             // Error paths: a CodeBase that is not there, a CLSID with no key, a CLSID shared by two ProgIDs.
             SeedProgId(hkcr, "DSig.XmlPlugin", MissingServerClsId);
-            SeedNetServer(hkcr, MissingServerClsId, new Uri(Path.Combine(WinDir, "lib/Missing.dll")).AbsoluteUri);
+            SeedNetServer(hkcr, MissingServerClsId, Path.Combine(WinDir, "lib/Missing.dll"));
             SeedProgId(hkcr, "DSig.TxtPlugin", "{99999999-9999-9999-9999-999999999999}");
             SeedProgId(hkcr, "DSig.PdfPlugin", SharedClsId);
             SeedProgId(hkcr, "DSig.PdfBpPlugin", SharedClsId);
@@ -103,11 +103,11 @@ namespace DSuitePreCleaner.Tests
             return key;
         }
 
-        static void SeedNetServer(RegistryKey root, string clsId, string codeBase)
+        static void SeedNetServer(RegistryKey root, string clsId, string assemblyFile)
         {
             var server = root.CreateSubKey("CLSID\\" + clsId + "\\InprocServer32");
             server.SetValue("", "mscoree.dll");
-            server.SetValue("CodeBase", codeBase);
+            server.SetValue("CodeBase", new Uri(assemblyFile).AbsoluteUri);
             server.SetValue("RuntimeVersion", "v4.0.30319");
         }
 
