@@ -505,8 +505,9 @@ namespace DSuitePreCleaner
 
         /// <summary>
         /// Collects the ProgID key, its CurVer target and its CLSID key, all opened writable for
-        /// later deletion. asmPath is a file path for .NET CodeBase entries, otherwise the raw
-        /// InprocServer32 default value. runtime is set only for mscoree-hosted classes.
+        /// later deletion. asmPath is the CodeBase file path for mscoree-hosted classes (null when a
+        /// class has none, as in the GAC), otherwise the raw InprocServer32 default value. runtime is
+        /// set only for mscoree-hosted classes. A failed read is logged and ends the search.
         /// </summary>
         private List<RegistryKey> searchRelevantRegKeys(RegistryKey root, string progId, out string asmPath, out string runtime)
         {
@@ -529,9 +530,8 @@ namespace DSuitePreCleaner
                 var curVerKey = progIdKey.OpenSubKey("CurVer");
                 if (curVerKey != null)
                 {
-                    // A missing default value makes ToString throw, and the outer catch then ends
-                    // the search with the keys found so far.
-                    var curVerValue = curVerKey.GetValue("").ToString();
+                    // A missing default value leaves curVerValue null, and the CLSID is still searched.
+                    var curVerValue = curVerKey.GetValue("")?.ToString();
                     curVerKey.Close();
                     if (!string.IsNullOrWhiteSpace(curVerValue))
                     {
@@ -545,7 +545,7 @@ namespace DSuitePreCleaner
                 if (clsIdKey == null)
                     return keysForRemove;
 
-                var clsIdKeyValue = clsIdKey.GetValue("").ToString();
+                var clsIdKeyValue = clsIdKey.GetValue("")?.ToString();
                 clsIdKey.Close();
                 if (!string.IsNullOrWhiteSpace(clsIdKeyValue))
                 {
@@ -557,22 +557,24 @@ namespace DSuitePreCleaner
                     var inprocServerKey = clsKey.OpenSubKey("InprocServer32");
                     if (inprocServerKey != null)
                     {
-                        asmPath = inprocServerKey.GetValue("").ToString();
+                        asmPath = inprocServerKey.GetValue("")?.ToString();
                         if (asmPath == "mscoree.dll")
                         {
-                            asmPath = inprocServerKey.GetValue("CodeBase").ToString();
-                            if (asmPath.StartsWith("file:///"))
+                            asmPath = inprocServerKey.GetValue("CodeBase")?.ToString();
+                            if (asmPath != null && asmPath.StartsWith("file:///"))
                                 asmPath = asmPath.Replace("file:///", "").Replace("/", "\\");
 
-                            runtime = inprocServerKey.GetValue("RuntimeVersion").ToString();
+                            runtime = inprocServerKey.GetValue("RuntimeVersion")?.ToString();
                         }
                         inprocServerKey.Close();
                     }
                 }
 
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                log(string.Format("\t[{0}]: {1}", progId, ex.Message));
+            }
             return keysForRemove;
         }
 

@@ -18,6 +18,7 @@ namespace DSuitePreCleaner.Tests
         public const string OtherClsId = "{44444444-4444-4444-4444-444444444444}";
         public const string SharedClsId = "{55555555-5555-5555-5555-555555555555}";
         public const string MissingServerClsId = "{66666666-6666-6666-6666-666666666666}";
+        public const string GacServerClsId = "{77777777-7777-7777-7777-777777777777}";
 
         public readonly string WinDir, Log, SavedLogPath;
         readonly string Root;
@@ -55,6 +56,9 @@ namespace DSuitePreCleaner.Tests
             SeedProgId(hkcr, "DSig.XadesSig", NetClsId).CreateSubKey("CurVer").SetValue("", "DSig.XadesSig.1");
             SeedProgId(hkcr, "DSig.XadesSig.1", NetClsId);
             SeedNetServer(hkcr, NetClsId, codeBase);
+            // A .NET server registered into the GAC has no CodeBase.
+            SeedProgId(hkcr, "DSig.PngPlugin", GacServerClsId);
+            SeedNetServer(hkcr, GacServerClsId, null);
             SeedProgId(hklmClasses, "DSig.PngPluginAtl", Win32ClsId);
             hklmClasses.CreateSubKey("CLSID\\" + Win32ClsId + "\\InprocServer32").SetValue("", win32Server);
             // Classes in both trees.
@@ -107,7 +111,8 @@ namespace DSuitePreCleaner.Tests
         {
             var server = root.CreateSubKey("CLSID\\" + clsId + "\\InprocServer32");
             server.SetValue("", "mscoree.dll");
-            server.SetValue("CodeBase", new Uri(assemblyFile).AbsoluteUri);
+            if (assemblyFile != null)
+                server.SetValue("CodeBase", new Uri(assemblyFile).AbsoluteUri);
             server.SetValue("RuntimeVersion", "v4.0.30319");
         }
 

@@ -83,6 +83,9 @@ namespace DSuitePreCleaner.Tests
             Assert.False(Exists(Registry.LocalMachine, "Software\\Classes\\DSig.PngPluginAtl"));
             Assert.False(Exists(Registry.LocalMachine, "Software\\Classes\\CLSID\\" + CleanupRun.Win32ClsId));
             Assert.Matches(@"(?i)\[HKEY_CLASSES_ROOT\\DSig\.XadesSig\]: RegistryKey deleted\.", run.Log);
+            Assert.Contains("\t[DSig.PngPlugin]: nema CodeBase.\n", run.Log);
+            Assert.DoesNotContain("mscoree.dll", run.Log);
+            Assert.False(Exists(Registry.ClassesRoot, "CLSID\\" + CleanupRun.GacServerClsId));
         }
 
         [Fact]
