@@ -17,7 +17,7 @@ namespace DSuitePreCleaner
         /// Either root may be null and is then skipped. The returned list is the instance field, so
         /// a later call clears what an earlier caller holds.
         /// </summary>
-        public List<AsmInfo> GetAssembliyList(DirectoryInfo gacDir2, DirectoryInfo gacDir4)
+        public List<AsmInfo> GetAssemblyList(DirectoryInfo gacDir2, DirectoryInfo gacDir4)
         {
             var topDirs = new List<DirectoryInfo>();
             if (gacDir2 != null)
@@ -56,7 +56,7 @@ namespace DSuitePreCleaner
             var dirs = dir.GetDirectories();
             foreach (var d in dirs)
             {
-                var asm = AssemblyInfoPersister(d);
+                var asm = GetAssemblyInfo(d);
                 if (asm != null)
                     assemblies.Add(asm);
             }
@@ -67,7 +67,7 @@ namespace DSuitePreCleaner
         /// architecture folder. A name such as GAC_MSIL gives "MSIL", and any other name without
         /// _32 or _64 gives null.
         /// </summary>
-        public AsmInfo AssemblyInfoPersister(DirectoryInfo assemblyDir)
+        public AsmInfo GetAssemblyInfo(DirectoryInfo assemblyDir)
         {
             var asm = new AsmInfo();
             // Directory is the whole name folder, so deleting it later removes every version of

@@ -63,7 +63,7 @@ namespace DSuitePreCleaner
             #region 0) Find relevant assemblies in GAC
             log("Vyhladanie kniznic v GAC...");
             var search = new AssemblyGacSearch();
-            var assemblies = search.GetAssembliyList(gacPath2, gacPath4);
+            var assemblies = search.GetAssemblyList(gacPath2, gacPath4);
             // The search never returns null, so assemblies is always a list and the loops below
             // are safe on an empty result.
             if (assemblies != null)
