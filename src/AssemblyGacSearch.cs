@@ -22,14 +22,12 @@ namespace DSuitePreCleaner
             var topDirs = new List<DirectoryInfo>();
             if (gacDir2 != null)
             {
-                var dirs = gacDir2.GetDirectories();
-                topDirs.AddRange(dirs);
+                topDirs.AddRange(gacDir2.GetDirectories());
             }
 
             if (gacDir4 != null)
             {
-                var dirs = gacDir4.GetDirectories();
-                topDirs.AddRange(dirs);
+                topDirs.AddRange(gacDir4.GetDirectories());
             }
 
             assemblies.Clear();
@@ -40,8 +38,7 @@ namespace DSuitePreCleaner
 
             foreach (var d in topDirs)
             {
-                var dirs = d.GetDirectories();
-                foreach (var d1 in dirs)
+                foreach (var d1 in d.GetDirectories())
                     addAssembly(d1);
             }
 
@@ -53,8 +50,7 @@ namespace DSuitePreCleaner
         /// </summary>
         private void addAssembly(DirectoryInfo dir)
         {
-            var dirs = dir.GetDirectories();
-            foreach (var d in dirs)
+            foreach (var d in dir.GetDirectories())
             {
                 var asm = GetAssemblyInfo(d);
                 if (asm != null)
