@@ -20,28 +20,28 @@ namespace DSuitePreCleaner
 
             // The Windows folder, or SystemRoot where the host leaves it empty (Mono); the old GAC is
             // under assembly and the .NET 4 GAC is under Microsoft.NET\assembly.
-            var gacUrl = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
-            if (string.IsNullOrEmpty(gacUrl))
-                gacUrl = Environment.GetEnvironmentVariable("SystemRoot");
-            var gacUrl2 = gacUrl + "\\assembly";
+            var windowsPath = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
+            if (string.IsNullOrEmpty(windowsPath))
+                windowsPath = Environment.GetEnvironmentVariable("SystemRoot");
+            var gacUrl2 = windowsPath + "\\assembly";
             if (Directory.Exists(gacUrl2))
                 gacPath2 = new DirectoryInfo(gacUrl2);
 
             // Each tool path stays null when the file is absent; a later launch with a null
             // FileName then throws, and the caller's catch logs it.
-            var regAsmUrl2 = Path.Combine(gacUrl, "Microsoft.NET\\Framework\\v2.0.50727", "regasm.exe");
+            var regAsmUrl2 = Path.Combine(windowsPath, "Microsoft.NET\\Framework\\v2.0.50727", "regasm.exe");
             if (File.Exists(regAsmUrl2))
                 regAsmPath2 = regAsmUrl2;
 
-            var gacUrl4 = gacUrl + "\\Microsoft.NET\\assembly";
+            var gacUrl4 = windowsPath + "\\Microsoft.NET\\assembly";
             if (Directory.Exists(gacUrl4))
                 gacPath4 = new DirectoryInfo(gacUrl4);
 
-            var regAsmUrl4 = Path.Combine(gacUrl, "Microsoft.NET\\Framework\\v4.0.30319", "regasm.exe");
+            var regAsmUrl4 = Path.Combine(windowsPath, "Microsoft.NET\\Framework\\v4.0.30319", "regasm.exe");
             if (File.Exists(regAsmUrl4))
                 regAsmPath4 = regAsmUrl4;
 
-            var regSvr32Url = Path.Combine(gacUrl, "System32", "regsvr32.exe");
+            var regSvr32Url = Path.Combine(windowsPath, "System32", "regsvr32.exe");
             if (File.Exists(regSvr32Url))
                 regSvr32Path = regSvr32Url;
 
@@ -299,17 +299,17 @@ namespace DSuitePreCleaner
             log("Hotovo!" + Environment.NewLine);
 
             log("Vyhladanie mimetypes v HKCR...");
-            using (var hklmMimeKey = Registry.ClassesRoot.OpenSubKey("MIME\\Database\\Content Type"))
+            using (var hkcrMimeKey = Registry.ClassesRoot.OpenSubKey("MIME\\Database\\Content Type"))
             {
-                if (hklmMimeKey != null)
+                if (hkcrMimeKey != null)
                 {
-                    var mimes = hklmMimeKey.GetSubKeyNames().ToList()
+                    var mimes = hkcrMimeKey.GetSubKeyNames().ToList()
                         .Where(x => x.StartsWith("application/x-lorbenia.zep.")).ToList();
                     for (int i = 0; i < mimes.Count; i++)
                     {
                         try
                         {
-                            var k = hklmMimeKey.OpenSubKey(mimes[i], true);
+                            var k = hkcrMimeKey.OpenSubKey(mimes[i], true);
                             if (k != null)
                             {
                                 regKeysForDelete.Add(k);
