@@ -210,7 +210,7 @@ namespace DSuitePreCleaner
                 }
                 else
                 {
-                    log(string.Format("\thklmClassesKey == null"));
+                    log("\thklmClassesKey == null");
                 }
             }
 
@@ -285,7 +285,7 @@ namespace DSuitePreCleaner
                 }
                 else
                 {
-                    log(string.Format("\thklmClassesKey == null"));
+                    log("\thklmClassesKey == null");
                 }
             }
 
@@ -329,7 +329,7 @@ namespace DSuitePreCleaner
                 }
                 else
                 {
-                    log(string.Format("\thklmMimeKey == null"));
+                    log("\thklmMimeKey == null");
                 }
             }
             pbProcess.PerformStep();
@@ -365,7 +365,7 @@ namespace DSuitePreCleaner
                 }
                 else
                 {
-                    log(string.Format("\thklmMimeKey == null"));
+                    log("\thklmMimeKey == null");
                 }
             }
             pbProcess.PerformStep();
@@ -380,11 +380,11 @@ namespace DSuitePreCleaner
             if (hklmLorbeniaKey != null)
             {
                 regKeysForDelete.Add(hklmLorbeniaKey);
-                log(string.Format("\thklmLorbeniaKey added to list for delete."));
+                log("\thklmLorbeniaKey added to list for delete.");
             }
             else
             {
-                log(string.Format("\thklmLorbeniaKey == null"));
+                log("\thklmLorbeniaKey == null");
             }
             pbProcess.PerformStep();
             log("Hotovo!" + Environment.NewLine);
@@ -430,7 +430,7 @@ namespace DSuitePreCleaner
             }
             catch
             {
-                log(string.Format("Log sa nepodarilo ulozit."));
+                log("Log sa nepodarilo ulozit.");
             }
 
             btnDone.Visible = true;
